@@ -1,0 +1,195 @@
+using Newtonsoft.Json;
+using System;
+using System.Data;
+using System.Linq;
+
+namespace GARDENOR.MVC.Utility
+{
+    /// <summary>
+    /// Thin Json.NET wrappers, plus a parser that builds a DataSet by splitting on characters.
+    /// </summary>
+    public class JsonUtil
+    {
+        public static string Serializer(Object obj)
+        {
+            return JsonConvert.SerializeObject(obj);
+        }
+        public static T Deserialize<T>(string json)
+        {
+            return JsonConvert.DeserializeObject<T>(json);
+        }
+        public static T DeserializeAnonymousType<T>(string json, T ObjOut)
+        {
+            return JsonConvert.DeserializeAnonymousType<T>(json, ObjOut);
+        }
+        /// <summary>
+        /// 把Json字符串转换成Dataset
+        /// </summary>
+        /// <param name="strJson">Json字符串</param>
+        /// <returns></returns>
+        public static DataSet JsonTo(string strJson)
+        {
+            DataSet dataSet = new DataSet();
+            string str = strJson.TrimStart(new char[]
+            {
+                '{'
+            }).TrimEnd(new char[]
+            {
+                '}'
+            });
+            // Splitting on ']' leaves one piece per array plus a trailing empty piece, which is
+            // skipped below.
+            string[] src = str.Split(new char[]
+            {
+                ']'
+            });
+            if (src.Length > 0)
+            {
+                dataSet.DataSetName = "DataSetName";
+            }
+            string text = string.Empty;
+            for (int i = 0; i < src.Length; i++)
+            {
+                if (src[i] != "")
+                {
+                    DataTable dataTable = new DataTable();
+                    if (i == 0)
+                    {
+                        text = src[i].ToString().Split(new char[]
+                        {
+                            '['
+                        })[0].Replace("\"", "").TrimEnd(new char[]
+                        {
+                            ':'
+                        });
+                    }
+                    else
+                    {
+                        text = src[i].ToString().TrimStart(new char[]
+                        {
+                            ','
+                        }).Split(new char[]
+                        {
+                            '['
+                        })[0].Replace("\"", "").TrimEnd(new char[]
+                        {
+                            ':'
+                        });
+                    }
+                    // A repeated name gets a suffix from Util.RandChar(4), since table names in a
+                    // DataSet must be unique.
+                    if (dataSet.Tables.Contains(text))
+                    {
+                        text += Util.RandChar(4);
+                    }
+                    dataTable.TableName = text;
+                    JsonUtil.JsonTo(dataTable, src[i].ToString().Split(new char[]
+                    {
+                        '['
+                    })[1]);
+                    dataSet.Tables.Add(dataTable);
+                }
+            }
+            return dataSet;
+        }
+
+        /// <summary>
+        /// 把Json转换成表数据
+        /// </summary>
+        /// <param name="dt"></param>
+        /// <param name="strjson"></param>
+        /// <returns></returns>
+        private static DataTable JsonTo(DataTable dt, string strjson)
+        {
+            JsonUtil.CreateDataColumn(dt, strjson);
+            JsonUtil.CreateDataRow(dt, strjson);
+            return dt;
+        }
+
+        /// <summary>
+        /// 生成显示列
+        /// </summary>
+        /// <param name="dt"></param>
+        /// <param name="strjson"></param>
+        private static void CreateDataColumn(DataTable dt, string strjson)
+        {
+            // An empty object yields a table with no columns.
+            if (!(strjson == "{}"))
+            {
+                // Column names come from the first object only, so later objects must have the
+                // same keys in the same order.
+                string[] array = strjson.Split(new char[]
+                {
+                    '}'
+                })[0].TrimStart(new char[]
+                {
+                    '{'
+                }).Split(new char[]
+                {
+                    ','
+                });
+                string[] array2 = array;
+                for (int i = 0; i < array2.Length; i++)
+                {
+                    string text = array2[i];
+                    if (text != "")
+                    {
+                        DataColumn dataColumn = new DataColumn();
+                        dataColumn.ColumnName = text.Substring(0, text.IndexOf(':')).Replace(":", "").Replace("\"", "");
+                        dataColumn.DataType = typeof(string);
+                        dt.Columns.Add(dataColumn);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// 生成行
+        /// </summary>
+        /// <param name="dt"></param>
+        /// <param name="strjson"></param>
+        private static void CreateDataRow(DataTable dt, string strjson)
+        {
+            if (strjson != "{}")
+            {
+                string[] array = strjson.Split(new char[]
+                {
+                    '}'
+                });
+                string[] array2 = array;
+                for (int i = 0; i < array2.Length; i++)
+                {
+                    string text = array2[i];
+                    if (text != "")
+                    {
+                        string[] array3 = text.Replace("{", "").TrimStart(new char[]
+                        {
+                            ','
+                        }).Split(new char[]
+                        {
+                            ','
+                        });
+                        if (array3.ToString() != "")
+                        {
+                            int num = 0;
+                            // Rows are filled by position: the number of fields in an object
+                            // divided by the column count, so each object must supply exactly one
+                            // value per column. A value is the text after its first colon, with
+                            // quotes removed.
+                            for (int j = 0; j < array3.Length / dt.Columns.Count; j++)
+                            {
+                                DataRow dataRow = dt.NewRow();
+                                for (int k = 0; k < dt.Columns.Count; k++)
+                                {
+                                    dataRow[k] = array3[num].Substring(array3[num].IndexOf(':') + 1).Replace("\"", "");
+                                    num++;
+                                }
+                                dt.Rows.Add(dataRow);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+}
