@@ -132,13 +132,13 @@ namespace GARDENOR.MVC.Utility
             {
                 //设置背景色
                 style.FillForegroundColor = backgroundColor.Value;
-                style.FillPattern = FillPatternType.SolidForeground;
+                style.FillPattern = FillPattern.SolidForeground;
             }
             else
             {
                 // Without a background colour only the pattern is cleared, and FillForegroundColor
                 // keeps its old value.
-                style.FillPattern = FillPatternType.NoFill;
+                style.FillPattern = FillPattern.NoFill;
             }
         }
         /// <summary>

@@ -302,8 +302,8 @@ namespace GARDENOR.MVC.Utility
             while ((bytesRead = stream.Read(buffer, 0, buffer.Length)) != 0)
             {
                 requestStream.Write(buffer, 0, bytesRead);
-                // Keeps a reference to the read buffer for IsAnimatedGif.
-                if (RequestBytes == null) RequestBytes = buffer;
+                // Keeps a copy of the first block read for IsAnimatedGif.
+                if (RequestBytes == null) RequestBytes = (byte[])buffer.Clone();
             }
             // The source stream is closed here, so callers must not reuse it.
             stream.Close();
@@ -347,7 +347,7 @@ namespace GARDENOR.MVC.Utility
                 Directory.CreateDirectory(uploadFolder);
             }
             // Drops the trailing slash, which is added back below.
-            uploadFolder = uploadFolder.Trim('/');
+            uploadFolder = uploadFolder.TrimEnd('/');
             string WebPath = uploadFolder + "/" + Guid.NewGuid().ToString() + ".jpg";
             SaveAs(sourcePostedFile, WebPath);//保存文件
             FileStream WebFs = new FileStream(WebPath, FileMode.Open, FileAccess.Read);

@@ -574,9 +574,8 @@ namespace GARDENOR.MVC.Utility
                 DataRow dataRow = dataTable.NewRow();
                 if (row != null)
                 {
-                    // m counts from 0 while j starts at the row's first cell, so a row that begins
-                    // further right than the header shifts its values left.
-                    for (int m = 0, j = row.FirstCellNum, l = row.LastCellNum; j < l; j++, m++)
+                    // m is the column of cell j, counted from the header's first cell.
+                    for (int m = row.FirstCellNum - header.FirstCellNum, j = row.FirstCellNum, l = row.LastCellNum; j < l; j++, m++)
                     {
                         ICell cell = row.GetCell(j);
                         if (cell != null)

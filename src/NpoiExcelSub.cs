@@ -217,7 +217,7 @@ namespace GARDENOR.MVC.Utility
             font.IsItalic = IsItalic;
             return this;
         }
-        public ExcelCell SetBold(bool IsBold)
+        public ExcelCell SetBold(bool IsBold = true)
         {
             IFont font = Cell.CellStyle.GetFont(Sheet.Workbook);
             // 700 and 400 are the standard bold and normal font weights. The font is shared by the
