@@ -12,7 +12,7 @@ namespace GARDENOR.MVC.Utility
         /// </summary>
         public short Value;
 
-        public ExcelColor(short Value)
+        private ExcelColor(short Value)
         {
             this.Value = Value;
         }

@@ -507,14 +507,14 @@ namespace GARDENOR.MVC.Utility
             FillDataTable(Data, this.AutoFillStartPos.RowIndex, this.AutoFillStartPos.ColumnIndex);
             // The header is written after the fill because the fill completes Header.Items and its
             // labels.
-            CreateTableHeader(this);
+            CreateDefaultTableHeader(this);
         }
 
         public void AutoFill<T>(List<T> Data)
         {
             DefaultCellStyle.SetToNormalStyle();
             FillListData<T>(Data, this.AutoFillStartPos.RowIndex, this.AutoFillStartPos.ColumnIndex);
-            CreateTableHeader(this);
+            CreateDefaultTableHeader(this);
         }
         #endregion
 

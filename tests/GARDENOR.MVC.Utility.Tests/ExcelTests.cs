@@ -104,6 +104,16 @@ namespace GARDENOR.MVC.Utility.Tests
         }
 
         [Fact]
+        public void AutoFillWritesTheHeaderThroughCreateDefaultTableHeader()
+        {
+            var excel = new ExcelNpoiUtil(ExcelVersion.V2003, "S");
+            excel.CreateDefaultTableHeader = sender => sender.GetCell(0, 0).SetValue("custom");
+            excel.AutoFill(new List<Item> { new Item { Name = "a" } });
+            Assert.Equal("custom", excel.GetCell(0, 0).Cell.StringCellValue);
+            Assert.Equal("a", excel.GetCell(1, 0).Cell.StringCellValue);
+        }
+
+        [Fact]
         public void DemoWorkbookOpensWithItsThreeSheets()
         {
             foreach (var file in new[] { "demo.xlsx", "demo.xls" })
