@@ -62,10 +62,10 @@ namespace GARDENOR.MVC.Utility
         public void Copy(int targetRowIndex, int targetColumnIndex)
         {
             // Base becomes the cell's own style object, not a copy, so later edits through Base
-            // change every cell that uses that style. A missing row leaves Base as it was and sets
-            // OperationStatus to false.
+            // change every cell that uses that style. A missing row or cell leaves Base as it was
+            // and sets OperationStatus to false.
             var Row = Sheet.GetRow(targetRowIndex);
-            if (Row !=null)
+            if (Row !=null && Row.GetCell(targetColumnIndex) != null)
             {
                 Base = Row.GetCell(targetColumnIndex).CellStyle;
                 OperationStatus = true;
@@ -149,9 +149,10 @@ namespace GARDENOR.MVC.Utility
         /// <param name="fontName">字体名</param>
         /// <param name="BoldWeight">字体粗细</param>
         /// <param name="IsItalic">是否斜体</param>
-        public static void SetFont(Int16 color = -32768, Int16 fontsize = 10, string fontName = "SimSun",FontBoldWeight BoldWeight= FontBoldWeight.None, bool IsItalic = false)
+        public void SetFont(Int16 color = -32768, Int16 fontsize = 10, string fontName = "SimSun",FontBoldWeight BoldWeight= FontBoldWeight.None, bool IsItalic = false)
         {
-            SetFont( color, fontsize, fontName,BoldWeight, IsItalic);
+            SetFont(Workbook, Base, null, fontsize, fontName, BoldWeight == FontBoldWeight.Bold, IsItalic);
+            Base.GetFont(Workbook).Color = color;
         }
         /// <summary>
         /// 设置字体

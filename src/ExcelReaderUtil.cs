@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using System.Text.RegularExpressions;
 
 namespace GARDENOR.MVC.Utility
 {
@@ -111,10 +112,10 @@ namespace GARDENOR.MVC.Utility
                 myCommand.Fill(DTexecl);
                 myConn.Dispose();
             }
-            catch
+            catch (Exception ex)
             {
                 //mixed在链接里不起作用
-                throw new Exception("找不到对应工作薄，或上传Excel文件不正确！");
+                throw new Exception("找不到对应工作薄，或上传Excel文件不正确！", ex);
             }
             //不修正属性无法屏蔽E+情况。
             myConn = new OleDbConnection(connStr.Replace("IMEX=1", "IMEX=0"));
@@ -140,9 +141,9 @@ namespace GARDENOR.MVC.Utility
                         }
                     }
                     //再处理一次
-                    if (DTexecl.Rows[i][j].ToString().ToUpper().IndexOf("E+") != -1)
+                    if (Regex.IsMatch(DTexecl.Rows[i][j].ToString(), @"^-?\d+(\.\d+)?[eE]\+\d+$"))
                     {
-                        // Expands any value still in exponent form by shifting the decimal digits.
+                        // Expands a number still in exponent form by shifting the decimal digits.
                         // So 1.2345E+5 gives 123450 and 1E+3 gives 1000. Digits past the exponent
                         // are cut, so 1.2345E+2 gives 123.
                         var ss = DTexecl.Rows[i][j].ToString().ToUpper();

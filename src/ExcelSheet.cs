@@ -91,7 +91,7 @@ namespace GARDENOR.MVC.Utility {
         internal NpoiExcelSheet(IWorkbook Workbook, int SheetIndex)
         {
             this.Workbook = Workbook;
-            var Base = Workbook.GetSheetAt(SheetIndex);
+            var Base = SheetIndex < Workbook.NumberOfSheets ? Workbook.GetSheetAt(SheetIndex) : null;
             if (Base == null)
             {
                 Status = ExcelAction.NoExists;

@@ -66,10 +66,10 @@ namespace GARDENOR.MVC.Utility
             // too.
             if (((oWidth - width) * 1.0f / width < 0.02f) && ((oHeight - height) * 1.0f / height < 0.02f))
             {
-                return UploadBase64Str(imageStream);
+                using (originImage) return UploadBase64Str(imageStream);
             }
             else
-                return ThumbnailBase64Str(originImage, width, height, trim);
+                using (originImage) return ThumbnailBase64Str(originImage, width, height, trim);
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace GARDENOR.MVC.Utility
             else
             {
                 MemoryStream stream1 = new MemoryStream();
-                img.Save(stream1, ImageFormat.Jpeg);
+                using (img) img.Save(stream1, ImageFormat.Jpeg);
                 return UploadBase64Str(stream1);
             }
         }
@@ -154,15 +154,15 @@ namespace GARDENOR.MVC.Utility
         /// </summary>
         public static void ThumbnailSave(string ImagePath, int width, int height, bool trim = false, string Perfix = "TB_")
         {
-            var originImage = Image.FromFile(ImagePath);
-            var img = ThumbnailBaseFun(originImage, width, height, trim);
+            Image img;
+            using (var originImage = Image.FromFile(ImagePath)) img = ThumbnailBaseFun(originImage, width, height, trim);
             if (img == null)
             {
                 //图片非常相似，直接复制图片
                 File.Copy(ImagePath, GetThumbnailPath(ImagePath, Perfix));
                 return;
             }
-            img.Save(GetThumbnailPath(ImagePath, Perfix), ImageFormat.Jpeg);
+            using (img) img.Save(GetThumbnailPath(ImagePath, Perfix), ImageFormat.Jpeg);
         }
         /// <summary>
         /// "a\b\c.png" becomes "a/b/TB_c.png" and "c.png" becomes "TB_c.png". Null or empty gives
@@ -241,7 +241,7 @@ namespace GARDENOR.MVC.Utility
             Uri uri = new System.Uri(this.PostUrl);
             // The boundary is the tick count in hex, so it varies between requests.
             string boundary = "----------" + DateTime.Now.Ticks.ToString("x"); //分隔符
-            byte[] endBoundaryBytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundary + "\r\n"); //定义最后数据分隔线
+            byte[] endBoundaryBytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n"); //定义最后数据分隔线
 
             StringBuilder sb = new StringBuilder();
 
@@ -323,9 +323,10 @@ namespace GARDENOR.MVC.Utility
         }
 
         /// <summary>
-        /// Images and UseManyTimes uploads go through a temporary .jpg under ~/UploadFiles/, which
-        /// is deleted after sending. This path needs HttpContext.Current, so it only works on a
-        /// request thread. Other posted files are streamed directly.
+        /// Images and UseManyTimes uploads go through a temporary .jpg under ~/UploadFiles/, sent
+        /// under its own file name and deleted after sending, even when the upload fails. This
+        /// path needs HttpContext.Current, so it only works on a request thread. Other posted
+        /// files are streamed directly.
         /// </summary>
         public string TransferFile<T>(T sourcePostedFile, bool UseManyTimes = false)
         {
@@ -351,10 +352,15 @@ namespace GARDENOR.MVC.Utility
             string WebPath = uploadFolder + "/" + Guid.NewGuid().ToString() + ".jpg";
             SaveAs(sourcePostedFile, WebPath);//保存文件
             FileStream WebFs = new FileStream(WebPath, FileMode.Open, FileAccess.Read);
-            string s = TransferFile(WebFs, WebPath);
-            WebFs.Dispose();
-            File.Delete(WebPath);
-            return s;
+            try
+            {
+                return TransferFile(WebFs, Path.GetFileName(WebPath));
+            }
+            finally
+            {
+                WebFs.Dispose();
+                File.Delete(WebPath);
+            }
         }
         void getInfo(object sourcePostedFile)
         {

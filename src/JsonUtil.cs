@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Data;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace GARDENOR.MVC.Utility
 {
@@ -107,6 +108,11 @@ namespace GARDENOR.MVC.Utility
         }
 
         /// <summary>
+        /// A comma outside quotes, which ends a field; a comma inside a quoted value does not.
+        /// </summary>
+        const string FieldSeparator = ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)";
+
+        /// <summary>
         /// 生成显示列
         /// </summary>
         /// <param name="dt"></param>
@@ -118,16 +124,13 @@ namespace GARDENOR.MVC.Utility
             {
                 // Column names come from the first object only, so later objects must have the
                 // same keys in the same order.
-                string[] array = strjson.Split(new char[]
+                string[] array = Regex.Split(strjson.Split(new char[]
                 {
                     '}'
                 })[0].TrimStart(new char[]
                 {
                     '{'
-                }).Split(new char[]
-                {
-                    ','
-                });
+                }), FieldSeparator);
                 string[] array2 = array;
                 for (int i = 0; i < array2.Length; i++)
                 {
@@ -162,14 +165,11 @@ namespace GARDENOR.MVC.Utility
                     string text = array2[i];
                     if (text != "")
                     {
-                        string[] array3 = text.Replace("{", "").TrimStart(new char[]
+                        string[] array3 = Regex.Split(text.Replace("{", "").TrimStart(new char[]
                         {
                             ','
-                        }).Split(new char[]
-                        {
-                            ','
-                        });
-                        if (array3.ToString() != "")
+                        }), FieldSeparator);
+                        if (dt.Columns.Count != 0)
                         {
                             int num = 0;
                             // Rows are filled by position: the number of fields in an object

@@ -79,7 +79,7 @@ namespace GARDENOR.MVC.Utility
         {
             string returnBrowserVersion = "";
 
-            if (GetUserAgent().IndexOf("MicroMessenger") != -1)
+            if ((GetUserAgent() ?? "").IndexOf("MicroMessenger") != -1)
             {
                 returnBrowserVersion = "MicroMessenger";
             }
@@ -100,6 +100,7 @@ namespace GARDENOR.MVC.Utility
         public static string GetOSVersion(string userAgent)
         {
             string returnOSVersion = "未知";
+            if (userAgent == null) return returnOSVersion;
             if (userAgent.Contains("NT 10"))
             {
                 returnOSVersion = "Windows 10";
@@ -136,11 +137,11 @@ namespace GARDENOR.MVC.Utility
             {
                 returnOSVersion = "Windows Me";
             }
-            else if (userAgent.Contains("98"))
+            else if (userAgent.Contains("Windows 98") || userAgent.Contains("Win98"))
             {
                 returnOSVersion = "Windows 98";
             }
-            else if (userAgent.Contains("95"))
+            else if (userAgent.Contains("Windows 95") || userAgent.Contains("Win95"))
             {
                 returnOSVersion = "Windows 95";
             }

@@ -190,12 +190,17 @@ namespace GARDENOR.MVC.Utility
         {
             SqlConnection conn = GetConn(MvcDbConn);
             conn.Open();
-            SqlCommand comm = new SqlCommand(sql, conn);
-            comm.Parameters.AddRange(SqlParams);
-            if (CommType != null) comm.CommandType = CommType.Value;
-            int ret = comm.ExecuteNonQuery();
-            conn.Close();
-            return ret;
+            try
+            {
+                SqlCommand comm = new SqlCommand(sql, conn);
+                comm.Parameters.AddRange(SqlParams);
+                if (CommType != null) comm.CommandType = CommType.Value;
+                return comm.ExecuteNonQuery();
+            }
+            finally
+            {
+                conn.Close();
+            }
         }
 
         /// <summary>
@@ -221,11 +226,16 @@ namespace GARDENOR.MVC.Utility
         {
             SqlConnection conn = GetConn(MvcDbConn);
             conn.Open();
-            SqlCommand comm = new SqlCommand(sql, conn);
-            comm.Parameters.AddRange(SqlParams);
-            object ret = comm.ExecuteScalar();
-            conn.Close();
-            return ret;
+            try
+            {
+                SqlCommand comm = new SqlCommand(sql, conn);
+                comm.Parameters.AddRange(SqlParams);
+                return comm.ExecuteScalar();
+            }
+            finally
+            {
+                conn.Close();
+            }
         }
 
         /// <summary>

@@ -561,7 +561,7 @@ namespace GARDENOR.MVC.Utility
             int rowCount = header.LastCellNum;
             for (int i = columnCount; i < rowCount; i++)
             {
-                dataTable.Columns.Add(header.GetCell(i).ToString());
+                dataTable.Columns.Add(header.GetCell(i)?.ToString());
             }
             // Data begins on the row after the first row. The names reuse the variables:
             // columnCount now holds the first data row and rowCount the end row, exclusive.
@@ -574,8 +574,9 @@ namespace GARDENOR.MVC.Utility
                 DataRow dataRow = dataTable.NewRow();
                 if (row != null)
                 {
-                    // m is the column of cell j, counted from the header's first cell.
-                    for (int m = row.FirstCellNum - header.FirstCellNum, j = row.FirstCellNum, l = row.LastCellNum; j < l; j++, m++)
+                    // m is the column of cell j, counted from the header's first cell; cells outside
+                    // the header's columns are not read.
+                    for (int j = Math.Max(row.FirstCellNum, header.FirstCellNum), m = j - header.FirstCellNum, l = Math.Min(row.LastCellNum, header.LastCellNum); j < l; j++, m++)
                     {
                         ICell cell = row.GetCell(j);
                         if (cell != null)

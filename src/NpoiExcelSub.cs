@@ -309,9 +309,8 @@ namespace GARDENOR.MVC.Utility
 
                 }
             }
-            // CellRangeAddress receives the corners as given, so a target above or left gives a
-            // reversed first/last order.
-            Sheet.AddMergedRegion(new CellRangeAddress(Cell.RowIndex, RowIndex, Cell.ColumnIndex, ColumnIndex));
+            // CellRangeAddress takes the corners in first/last order, whichever side the target is on.
+            Sheet.AddMergedRegion(new CellRangeAddress(Math.Min(Cell.RowIndex, RowIndex), Math.Max(Cell.RowIndex, RowIndex), Math.Min(Cell.ColumnIndex, ColumnIndex), Math.Max(Cell.ColumnIndex, ColumnIndex)));
             return this;
         }
         #endregion

@@ -74,7 +74,8 @@ namespace GARDENOR.MVC.Utility
                     if (extStr != "")
                     {
                         //去掉截取字符串最后一个字符并加上extStr
-                        ss.Remove(n - 1, 1).Append(extStr);
+                        if (n > 0) ss.Remove(n - 1, 1);
+                        ss.Append(extStr);
                     }
                     break;
                 }
@@ -200,7 +201,8 @@ namespace GARDENOR.MVC.Utility
                 string temp = Left(s, avg);
                 result += temp;
                 result += "<br>";
-                s = s.Substring(temp.Length);
+                // Left trims the piece, so the rest starts after where the piece stands in s.
+                s = s.Substring(s.IndexOf(temp, StringComparison.Ordinal) + temp.Length);
             }
             result += s;
 

@@ -74,6 +74,7 @@ namespace GARDENOR.MVC.Utility.Tests
         {
             var excel = new ExcelNpoiUtil(ExcelVersion.V2007, "Built");
             excel.GetCell(0, 0).SetValue("Title").MergedTo(0, 2);
+            excel.GetCell(6, 2).SetValue("Back").MergedTo(5, 0);
             excel.GetCell(1, 0).SetValue(1d);
             excel.GetCell(1, 1).SetValue(1.5);
             excel.GetCell(1, 2).SetCellFormula("SUM(A2:B2)");
@@ -85,6 +86,7 @@ namespace GARDENOR.MVC.Utility.Tests
             ISheet sheet;
             using (var fs = File.OpenRead(path)) sheet = new XSSFWorkbook(fs).GetSheet("Built");
             Assert.Equal("A1:C1", sheet.GetMergedRegion(0).FormatAsString());
+            Assert.Equal("A6:C7", sheet.GetMergedRegion(1).FormatAsString());
             Assert.Equal("SUM(A2:B2)", sheet.GetRow(1).GetCell(2).CellFormula);
             Assert.Equal(new[] { "a", "2.5", "3" }, Row(sheet, 3));
             Assert.Equal(new[] { "b", "4", "1" }, Row(sheet, 4));
@@ -101,6 +103,23 @@ namespace GARDENOR.MVC.Utility.Tests
                     Assert.Equal(c == 1, font.Color == ExcelColor.RED.Value);
                 }
             }
+        }
+
+        [Fact]
+        public void CellStyleSetsItsFontAndCopiesOnlyFromAnExistingCell()
+        {
+            var excel = new ExcelNpoiUtil(ExcelVersion.V2007, "S");
+            var cell = excel.GetCell(0, 0).ClearStyle();
+            cell.Style.SetFont(ExcelColor.RED.Value, 12, "Arial", FontBoldWeight.Bold);
+            var font = cell.Cell.CellStyle.GetFont(excel.Sheet.Workbook);
+            Assert.Equal((ExcelColor.RED.Value, 12d, "Arial", true), (font.Color, (double)font.FontHeightInPoints, font.FontName, font.IsBold));
+
+            var style = excel.DefaultCellStyle;
+            style.Copy(0, 1);
+            Assert.False(style.OperationStatus);
+            style.Copy(0, 0);
+            Assert.True(style.OperationStatus);
+            Assert.Equal(cell.Cell.CellStyle.Index, style.Base.Index);
         }
 
         [Fact]
@@ -159,22 +178,23 @@ namespace GARDENOR.MVC.Utility.Tests
         }
 
         [Fact]
-        public void ExcelToDataTableSkipsARowWithABlankFirstCellWithoutShifting()
+        public void ExcelToDataTableKeepsEachValueUnderItsHeaderAndSkipsABlankFirstCell()
         {
             var workbook = new XSSFWorkbook();
             var sheet = workbook.CreateSheet("S");
             var header = sheet.CreateRow(0);
             header.CreateCell(0).SetCellValue("A");
-            header.CreateCell(1).SetCellValue("B");
             header.CreateCell(2).SetCellValue("C");
             sheet.CreateRow(1).CreateCell(1).SetCellValue("only B");
             var full = sheet.CreateRow(2);
             full.CreateCell(0).SetCellValue("a");
             full.CreateCell(2).SetCellValue("c");
+            full.CreateCell(3).SetCellValue("past the header");
             string path = Temp(".xlsx");
             using (var fs = File.Create(path)) workbook.Write(fs);
 
             var table = ExcelNpoiUtil.ExcelToDataTable(path);
+            Assert.Equal(new[] { "A", "Column1", "C" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Single(table.Rows);
             Assert.Equal(new object[] { "a", DBNull.Value, "c" }, table.Rows[0].ItemArray);
         }

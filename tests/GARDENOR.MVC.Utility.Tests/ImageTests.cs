@@ -71,6 +71,8 @@ namespace GARDENOR.MVC.Utility.Tests
                 Assert.Contains("name=\"album\"\r\n\r\n7\r\n", receiver.BodyText);
                 Assert.Contains("name=\"document\"; filename=\"" + Path.GetFileName(path) + "\"", receiver.BodyText);
                 Assert.Contains("\r\n\r\nfile-bytes\r\n", receiver.BodyText);
+                string boundary = receiver.BodyText.Substring(0, receiver.BodyText.IndexOf("\r\n"));
+                Assert.EndsWith("\r\nfile-bytes\r\n" + boundary + "--\r\n", receiver.BodyText);
 
                 byte[] animated = Gif(200, true);
                 Assert.True(animated.Length > 4096);

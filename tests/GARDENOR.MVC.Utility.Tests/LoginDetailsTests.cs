@@ -21,7 +21,8 @@ namespace GARDENOR.MVC.Utility.Tests
 
             var weChat = Details("Mozilla/5.0 (Linux; Android 10) MicroMessenger/8.0");
             Assert.Equal(new[] { "127.0.0.1", "REMOTE_ADDR", "Linux", "MicroMessenger" }, weChat);
-            Assert.Equal("Mac", LoginDetails.GetOSVersion("Mozilla/5.0 (Macintosh; Intel Mac OS X 10_15)"));
+            Assert.Equal("Mac", LoginDetails.GetOSVersion("Mozilla/5.0 (Macintosh; Intel Mac OS X 10_15) Chrome/98.0.4758.102"));
+            Assert.Equal("Windows 98", LoginDetails.GetOSVersion("Mozilla/4.0 (compatible; MSIE 5.5; Windows 98)"));
         }
     }
 }

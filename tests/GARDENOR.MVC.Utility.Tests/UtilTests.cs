@@ -18,6 +18,7 @@ namespace GARDENOR.MVC.Utility.Tests
             Assert.Equal(new[] { "x", "y" }, set.Tables[0].Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Equal(new object[] { "3", "4" }, set.Tables[0].Rows[1].ItemArray);
             Assert.Equal(new object[] { "5", "6" }, set.Tables[1].Rows.Cast<DataRow>().Single().ItemArray);
+            Assert.Equal(new object[] { "1,5", "2" }, JsonUtil.JsonTo("{\"b\":[{\"x\":\"1,5\",\"y\":\"2\"}]}").Tables[0].Rows[0].ItemArray);
 
             var value = new Dictionary<string, int[]> { { "k", new[] { 1, 2 } } };
             string json = JsonUtil.Serializer(value);
@@ -33,6 +34,7 @@ namespace GARDENOR.MVC.Utility.Tests
             Assert.Equal("中文abcdef", StrUtil.Left("中文abcdef", 7, "..."));
             Assert.Equal("Hello W", StrUtil.HtmlLeft("<p>Hello <b>World</b></p>", 7));
             Assert.Equal("中文中<br>文中文<br>中文中文", StrUtil.LineWrap("中文中文中文中文中文", 8));
+            Assert.Equal("aaaa<br>bbbb<br>cccc<br> dddd", StrUtil.LineWrap("aaaa bbbb cccc dddd", 6));
         }
 
         [Fact]
