@@ -142,8 +142,7 @@ namespace GARDENOR.MVC.Utility
             }
             // Every call wraps the cell in a new object; the wrapper holds no state apart from the
             // cell and its owner.
-            ExcelCell excelCell = new NpoiExcellCell(this, cell);
-            return excelCell;
+            return new NpoiExcelCell(this, cell);
         }
         #endregion
 

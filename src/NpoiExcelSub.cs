@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using NPOI.SS.Util;
 using NPOI.SS.UserModel;
 using NPOI.HSSF.UserModel;
@@ -107,9 +106,8 @@ namespace GARDENOR.MVC.Utility
                 // Styles are cached by original style index plus format, so cells that share a
                 // base style and a format reuse one cloned style and the workbook does not gain a
                 // new style per cell.
-                int tempIndex = Cell.CellStyle.Index;
-                string key = tempIndex + "-" + format;
-                if (NpoiInstance.CellStyleFamilys.Keys.Contains(key))
+                string key = Cell.CellStyle.Index + "-" + format;
+                if (NpoiInstance.CellStyleFamilys.ContainsKey(key))
                 {
                     Cell.CellStyle = NpoiInstance.CellStyleFamilys[key];
                 }
@@ -220,13 +218,12 @@ namespace GARDENOR.MVC.Utility
         public ExcelCell SetBold(bool IsBold = true)
         {
             IFont font = Cell.CellStyle.GetFont(Sheet.Workbook);
-            // 700 and 400 are the standard bold and normal font weights. The font is shared by the
-            // style, so every cell using that style changes.
-            font.Boldweight = IsBold ? (short)700 : (short)400;
+            // The font is shared by the style, so every cell using that style changes.
+            font.Boldweight = IsBold ? (short)FontBoldWeight.Bold : (short)FontBoldWeight.Normal;
             return this;
         }
 
-        public ExcelCell SetBorder(ExcelColor borderColor, ExcelColor backgroundColor, NPOI.SS.UserModel.BorderStyle borderStyle = NPOI.SS.UserModel.BorderStyle.Thin)
+        public ExcelCell SetBorder(ExcelColor borderColor, ExcelColor backgroundColor, BorderStyle borderStyle = BorderStyle.Thin)
         {
             ExcelCellStyle.SetBorder(Cell.CellStyle, borderColor, backgroundColor, borderStyle);
             return this;
@@ -250,7 +247,7 @@ namespace GARDENOR.MVC.Utility
             return this;
         }
 
-        public ExcelCell SetCellType(NPOI.SS.UserModel.CellType type)
+        public ExcelCell SetCellType(CellType type)
         {
             Cell.SetCellType(type);
             return this;
@@ -258,23 +255,23 @@ namespace GARDENOR.MVC.Utility
 
         public ExcelCell SetCellType(Type type)
         {
-            CellType str;
+            CellType cellType;
             if (type == typeof(int) || type == typeof(long) || type == typeof(short) || type == typeof(double) || type == typeof(float)
                     || type == typeof(int?) || type == typeof(long?) || type == typeof(short?) || type == typeof(double?) || type == typeof(float?))
             {
-                str = CellType.Numeric;
+                cellType = CellType.Numeric;
             }
             else if (type == typeof(DateTime) || type == typeof(DateTime?))
             {
                 // Dates are stored as numeric serial values in spreadsheets, so they share the
                 // numeric cell type.
-                str = CellType.Numeric;
+                cellType = CellType.Numeric;
             }
             else
             {
-                str = CellType.String;
+                cellType = CellType.String;
             }
-            Cell.SetCellType(str);
+            Cell.SetCellType(cellType);
             return this;
         }
         #endregion
@@ -319,9 +316,9 @@ namespace GARDENOR.MVC.Utility
     /// <summary>
     /// 抽象一层单元格逻辑实现
     /// </summary>
-    internal class NpoiExcellCell:ExcelCell
+    internal class NpoiExcelCell:ExcelCell
     {
-        public NpoiExcellCell(ExcelNpoiBase NpoiInstance, ICell Cell)
+        public NpoiExcelCell(ExcelNpoiBase NpoiInstance, ICell Cell)
         {
             this.NpoiInstance = NpoiInstance;
             this.Sheet = NpoiInstance.Sheet.Base;
