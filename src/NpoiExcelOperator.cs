@@ -221,16 +221,16 @@ namespace GARDENOR.MVC.Utility
                 }
             }
 
-            var response = HttpContext.Current;
+            var context = HttpContext.Current;
 
-            response.Response.ContentType = "application/octet-stream";
+            context.Response.ContentType = "application/octet-stream";
             // The file name is URL-encoded as UTF-8 so that non-ASCII names survive in the header.
-            response.Response.AddHeader("Content-Disposition", "attachment;  filename=" + HttpUtility.UrlEncode(fileName, System.Text.Encoding.UTF8));
-            response.Response.BinaryWrite(b);
-            response.Response.Flush();
+            context.Response.AddHeader("Content-Disposition", "attachment;  filename=" + HttpUtility.UrlEncode(fileName, System.Text.Encoding.UTF8));
+            context.Response.BinaryWrite(b);
+            context.Response.Flush();
             // Response.End stops the rest of the request, so code placed after a Download call
             // does not run.
-            response.Response.End();
+            context.Response.End();
         }
 
         public void Download(string FullFileName, bool IsSave)
@@ -383,8 +383,7 @@ namespace GARDENOR.MVC.Utility
                 {
                     // Each header name must match a public property of T. If it does not,
                     // GetProperty returns null and reading the value below throws.
-                    PropertyInfo temp = typeof(T).GetProperty(header.FiledName);
-                    propertyList.Add(temp);
+                    propertyList.Add(typeof(T).GetProperty(header.FiledName));
                 }
             }
             Header.TryUseDefaultLabels();
@@ -488,8 +487,8 @@ namespace GARDENOR.MVC.Utility
             ICellStyle titleStyle = Sender.Sheet.Workbook.CreateCellStyle();
             titleStyle.VerticalAlignment = VerticalAlignment.Center;
             titleStyle.Alignment = HorizontalAlignment.Center;
-            ExcelCellStyle.SetBorder(titleStyle, ExcelColor.BLACK, ExcelColor.GREY_25_PERCENT, NPOI.SS.UserModel.BorderStyle.Thin);
-            ExcelCellStyle.SetFont(Sender.workbook, titleStyle, ExcelColor.BLACK, (short)10, "SimSun", true, false);
+            ExcelCellStyle.SetBorder(titleStyle, ExcelColor.BLACK, ExcelColor.GREY_25_PERCENT, BorderStyle.Thin);
+            ExcelCellStyle.SetFont(Sender.workbook, titleStyle, ExcelColor.BLACK, 10, "SimSun", true, false);
             int i = 0;
             foreach (ExcelHeaderItem item in Sender.Header.Items)
             {
@@ -556,18 +555,17 @@ namespace GARDENOR.MVC.Utility
             DataTable dataTable = new DataTable();
             //表头  
             IRow header = sheet.GetRow(0);
-            int columnCount = header.FirstCellNum;
-            int rowCount = header.LastCellNum;
-            for (int i = columnCount; i < rowCount; i++)
+            int start = header.FirstCellNum;
+            int end = header.LastCellNum;
+            for (int i = start; i < end; i++)
             {
                 dataTable.Columns.Add(header.GetCell(i)?.ToString());
             }
-            // Data begins on the row after the first row. The names reuse the variables:
-            // columnCount now holds the first data row and rowCount the end row, exclusive.
-            columnCount = sheet.FirstRowNum + 1;
-            rowCount = sheet.LastRowNum + 1;
+            // Data begins on the row after the first row; end is exclusive.
+            start = sheet.FirstRowNum + 1;
+            end = sheet.LastRowNum + 1;
             //数据  
-            for (int i = columnCount; i < rowCount; i++)
+            for (int i = start; i < end; i++)
             {
                 IRow row = sheet.GetRow(i);
                 DataRow dataRow = dataTable.NewRow();
@@ -758,10 +756,9 @@ namespace GARDENOR.MVC.Utility
                 pages++;
 
             int start = 0, end = 0;
-            DataTable pageData = new DataTable();
             // Clone copies only the schema, so each page starts with no rows but has the same
             // columns.
-            pageData = data.Clone();
+            DataTable pageData = data.Clone();
             for (int i = 0; i < pages; i++)
             {
                 start = i * pageSize;
