@@ -27,96 +27,93 @@ namespace GARDENOR.MVC.Utility
             dtData.Rows.Add(new object[] { 151203, "王五", "男", new DateTime(2015, 7, 8), 77, true });
             dtData.Rows.Add(new object[] { 151204, "赵六", "男", new DateTime(2015, 7, 4), 59, false });
             //----------------第一个表--------------------------------
-            ExcelNpoiUtil Util = new ExcelNpoiUtil(Version, "一年级二班成绩(转置)"); 
-            Util.FillDataTable(dtData, 0, 0, true);
-            Util.SetColumnWidth(0, 3, 4200);            
+            ExcelNpoiUtil excelHelper = new ExcelNpoiUtil(Version, "一年级二班成绩(转置)"); 
+            excelHelper.FillDataTable(dtData, 0, 0, true);
+            excelHelper.SetColumnWidth(0, 3, 4200);            
             //单元格样式是有限的。
-            var F7Style= Util.GetCell(6, 5).CloneStyle(true).SetValue("测试边框、单元格大小。并公布单元格的CellStyle对像。字为红色。").SetWidth(4000).SetHeight(1200).SetBold(true).SetBorder(ExcelColor.RED, ExcelColor.PALE_BLUE, BorderStyle.MediumDashDot).SetStyle(ExcelColor.RED).Style;
+            var F7Style= excelHelper.GetCell(6, 5).CloneStyle(true).SetValue("测试边框、单元格大小。并公布单元格的CellStyle对像。字为红色。").SetWidth(4000).SetHeight(1200).SetBold(true).SetBorder(ExcelColor.RED, ExcelColor.PALE_BLUE, BorderStyle.MediumDashDot).SetStyle(ExcelColor.RED).Style;
             F7Style.Base.BorderBottom = BorderStyle.None;
             F7Style.Base.WrapText=true;
             //加载样式
-            var BaseStyle = Util.GetCell(6, 5).Cell.CellStyle;
+            var BaseStyle = excelHelper.GetCell(6, 5).Cell.CellStyle;
             // The property list is taken once here, before the edits below.
             var BaseStyleProperties = BaseStyle.GetType().GetProperties();
             int RowIndex = 11;
-            Util.GetCell(RowIndex, 0).SetValue("开始时E7样式值如下：").CloneStyle(6, 5, true).SetBold();
+            excelHelper.GetCell(RowIndex, 0).SetValue("开始时E7样式值如下：").CloneStyle(6, 5, true).SetBold();
             RowIndex++;
-            foreach (PropertyInfo pi in BaseStyleProperties)
+            foreach (PropertyInfo item in BaseStyleProperties)
             {
-                PropertyInfo item = pi;
-                Util.GetCell(RowIndex, 0).SetValue(item.Name);
+                excelHelper.GetCell(RowIndex, 0).SetValue(item.Name);
                 try
                 {
                     // A property whose value is null makes ToString throw. The catch leaves that
                     // value cell empty and the loop goes on.
-                    Util.GetCell(RowIndex, 1).SetValue(item.GetValue(BaseStyle, null).ToString());//注意这儿返回的是Object
+                    excelHelper.GetCell(RowIndex, 1).SetValue(item.GetValue(BaseStyle, null).ToString());//注意这儿返回的是Object
                 }
                 catch { }
                 RowIndex++;
             }
             //--------------测试样式修改---------------------
-            Util.GetCell(7, 8).CloneStyle(6, 5, true).SetValue("克隆样式F7。");
-            Util.GetCell(9, 8).CopyStyle(6, 5).SetValue("复制样式F7。");
-            Util.GetCell(11, 8).CopyStyle(6, 5).SetValue("复制样式F7，并修改边框背景色。").SetBorder(ExcelColor.BLUE, ExcelColor.YELLOW, BorderStyle.Thick).SetHeight(800);
+            excelHelper.GetCell(7, 8).CloneStyle(6, 5, true).SetValue("克隆样式F7。");
+            excelHelper.GetCell(9, 8).CopyStyle(6, 5).SetValue("复制样式F7。");
+            excelHelper.GetCell(11, 8).CopyStyle(6, 5).SetValue("复制样式F7，并修改边框背景色。").SetBorder(ExcelColor.BLUE, ExcelColor.YELLOW, BorderStyle.Thick).SetHeight(800);
             // The style is read again after the copies above, so the second dump shows whether F7
             // itself was changed.
-            BaseStyle = Util.GetCell(6, 5).Cell.CellStyle;
+            BaseStyle = excelHelper.GetCell(6, 5).Cell.CellStyle;
             BaseStyleProperties = BaseStyle.GetType().GetProperties();
             // Leaves one empty row between the two dumps.
             RowIndex += 2;
-            Util.GetCell(RowIndex, 0).SetValue("之后时E7样式值如下：").CloneStyle(6, 5, true).SetHeight(1000).SetBold();
+            excelHelper.GetCell(RowIndex, 0).SetValue("之后时E7样式值如下：").CloneStyle(6, 5, true).SetHeight(1000).SetBold();
             RowIndex++;
-            foreach (PropertyInfo pi in BaseStyleProperties)
+            foreach (PropertyInfo item in BaseStyleProperties)
             {
-                PropertyInfo item = pi;
-                Util.GetCell(RowIndex, 0).SetValue(item.Name);
+                excelHelper.GetCell(RowIndex, 0).SetValue(item.Name);
                 try
                 {
-                    Util.GetCell(RowIndex, 1).SetValue(item.GetValue(BaseStyle, null).ToString());//注意这儿返回的是Object
+                    excelHelper.GetCell(RowIndex, 1).SetValue(item.GetValue(BaseStyle, null).ToString());//注意这儿返回的是Object
                 }
                 catch { }
                 RowIndex++;
             }
             //准备下一个工作薄
-            Util.Sheet.Set("一年级二班成绩",  true);
+            excelHelper.Sheet.Set("一年级二班成绩",  true);
             //--------------使用自动样式-----------------------
-            Util.AutoFill(dtData);
-            Util.SetColumnWidth(3, 4500);
-            Util.FillDataArea.SetColumnStyle(4, HorizontalAlignment.Right).SetColumnBold(4).SetColumnStyle(4,ExcelColor.RED);
-            Util.GetCell(7, 1).SetValue("合并它").MergedTo(9,2);
-            Util.GetCell(10, 0).SetCellType(CellType.Numeric).SetValue(1d).CloneStyle(true).SetStyle(ExcelColor.RED).SetStyle(HorizontalAlignment.Right);//数字型
-            Util.GetCell(10, 1).SetCellType(CellType.Numeric).SetValue(1.5);//数字型
+            excelHelper.AutoFill(dtData);
+            excelHelper.SetColumnWidth(3, 4500);
+            excelHelper.FillDataArea.SetColumnStyle(4, HorizontalAlignment.Right).SetColumnBold(4).SetColumnStyle(4,ExcelColor.RED);
+            excelHelper.GetCell(7, 1).SetValue("合并它").MergedTo(9,2);
+            excelHelper.GetCell(10, 0).SetCellType(CellType.Numeric).SetValue(1d).CloneStyle(true).SetStyle(ExcelColor.RED).SetStyle(HorizontalAlignment.Right);//数字型
+            excelHelper.GetCell(10, 1).SetCellType(CellType.Numeric).SetValue(1.5);//数字型
             // A11:B11 are the cells (10,0) and (10,1) filled just above, so the formula gives 1 +
             // 1.5 = 2.5.
-            Util.GetCell(10, 2).SetCellType(CellType.Numeric).SetCellFormula("SUM(A11:B11)").CloneStyle(true).SetStyle(ExcelColor.BLUE).SetStyle(HorizontalAlignment.Right).SetBold();//数字型带公式
-            Util.GetCell(11, 1).SetValue("打印时间").CloneStyle(true).SetStyle(HorizontalAlignment.Right).SetStyle(VerticalAlignment.Top);
-            Util.GetCell(11, 2).CloneStyle(true).SetValue(DateTime.Now, typeof(DateTime), null).SetStyle(HorizontalAlignment.Left)
+            excelHelper.GetCell(10, 2).SetCellType(CellType.Numeric).SetCellFormula("SUM(A11:B11)").CloneStyle(true).SetStyle(ExcelColor.BLUE).SetStyle(HorizontalAlignment.Right).SetBold();//数字型带公式
+            excelHelper.GetCell(11, 1).SetValue("打印时间").CloneStyle(true).SetStyle(HorizontalAlignment.Right).SetStyle(VerticalAlignment.Top);
+            excelHelper.GetCell(11, 2).CloneStyle(true).SetValue(DateTime.Now, typeof(DateTime), null).SetStyle(HorizontalAlignment.Left)
                                 .MergedTo(11,4).SetHeight(500).SetStyle("SimHei",19,true);//合并5-1个单元格
              //--------------测试单元格样式个数-----------------------
-            Util.GetCell(14, 3).ClearStyle().SetToDefaultCellStyle().SetValue("样式D2的ID：" + Util.GetCell(1, 3).Cell.CellStyle.Index);
-            Util.GetCell(15, 3).SetValue("样式D3的ID：" + Util.GetCell(2, 3).Cell.CellStyle.Index);
-            Util.GetCell(16, 3).SetValue("样式D4的ID：" + Util.GetCell(3, 3).Cell.CellStyle.Index);
-            Util.GetCell(17, 3).SetValue("样式D5的ID：" + Util.GetCell(4, 3).Cell.CellStyle.Index);
-            Util.GetCell(19, 3).SetValue("样式E2的ID：" + Util.GetCell(1, 4).Cell.CellStyle.Index);
-            Util.GetCell(20, 3).SetValue("样式E5的ID：" + Util.GetCell(4, 4).Cell.CellStyle.Index);
-            Util.GetCell(21, 3).SetValue("样式C2的ID：" + Util.GetCell(1, 2).Cell.CellStyle.Index);
-            Util.GetCell(22, 3).SetValue("样式F2的ID：" + Util.GetCell(1, 5).Cell.CellStyle.Index);
-            Util.GetCell(23, 3).SetValue("样式F5的ID：" + Util.GetCell(4, 5).Cell.CellStyle.Index);
+            excelHelper.GetCell(14, 3).ClearStyle().SetToDefaultCellStyle().SetValue("样式D2的ID：" + excelHelper.GetCell(1, 3).Cell.CellStyle.Index);
+            excelHelper.GetCell(15, 3).SetValue("样式D3的ID：" + excelHelper.GetCell(2, 3).Cell.CellStyle.Index);
+            excelHelper.GetCell(16, 3).SetValue("样式D4的ID：" + excelHelper.GetCell(3, 3).Cell.CellStyle.Index);
+            excelHelper.GetCell(17, 3).SetValue("样式D5的ID：" + excelHelper.GetCell(4, 3).Cell.CellStyle.Index);
+            excelHelper.GetCell(19, 3).SetValue("样式E2的ID：" + excelHelper.GetCell(1, 4).Cell.CellStyle.Index);
+            excelHelper.GetCell(20, 3).SetValue("样式E5的ID：" + excelHelper.GetCell(4, 4).Cell.CellStyle.Index);
+            excelHelper.GetCell(21, 3).SetValue("样式C2的ID：" + excelHelper.GetCell(1, 2).Cell.CellStyle.Index);
+            excelHelper.GetCell(22, 3).SetValue("样式F2的ID：" + excelHelper.GetCell(1, 5).Cell.CellStyle.Index);
+            excelHelper.GetCell(23, 3).SetValue("样式F5的ID：" + excelHelper.GetCell(4, 5).Cell.CellStyle.Index);
             //------------------第二个表格------------------------
-            Util.Sheet.Set("颜色与边框", true);
+            excelHelper.Sheet.Set("颜色与边框", true);
             //测试边框样式
             //创建边框样式变化
             RowIndex = 1;
             // One bordered cell per BorderStyle value, each named by the value.
-            foreach (object  bs in BorderStyle.GetValues(typeof(BorderStyle)))
+            foreach (BorderStyle borderStyle in Enum.GetValues(typeof(BorderStyle)))
             {
-                BorderStyle borderStyle = (BorderStyle)bs;
-                Util.GetCell(RowIndex,2).CloneStyle(true).SetBorder(ExcelColor.BLUE,ExcelColor.WHITE,borderStyle)
+                excelHelper.GetCell(RowIndex,2).CloneStyle(true).SetBorder(ExcelColor.BLUE,ExcelColor.WHITE,borderStyle)
                     //单元格命名
                     .SetValue(borderStyle.ToString());
                 RowIndex += 2;//一行字，一行空
             }
-            Util.SetColumnWidth(2, 3, 6000);
+            excelHelper.SetColumnWidth(2, 3, 6000);
             //创建颜色样式变化
             var Colors = typeof(ExcelColor).GetProperties();
             // Every public property of ExcelColor is read with GetValue(null, null) and cast to
@@ -126,12 +123,12 @@ namespace GARDENOR.MVC.Utility
             {
                 // Column C shows the colour as a fill, D names it in black, and E names it in that
                 // colour.
-                Util.GetCell(RowIndex, 2).CloneStyle(true).SetBorder(ExcelColor.NoChange, (ExcelColor)ExColor.GetValue(null, null), BorderStyle.None).SetValue("");
-                Util.GetCell(RowIndex, 3).CloneStyle(true).SetValue(ExColor.Name).SetStyle(ExcelColor.BLACK);
-                Util.GetCell(RowIndex, 4).CloneStyle(true).SetValue(ExColor.Name).SetStyle((ExcelColor)ExColor.GetValue(null, null));
+                excelHelper.GetCell(RowIndex, 2).CloneStyle(true).SetBorder(ExcelColor.NoChange, (ExcelColor)ExColor.GetValue(null, null), BorderStyle.None).SetValue("");
+                excelHelper.GetCell(RowIndex, 3).CloneStyle(true).SetValue(ExColor.Name).SetStyle(ExcelColor.BLACK);
+                excelHelper.GetCell(RowIndex, 4).CloneStyle(true).SetValue(ExColor.Name).SetStyle((ExcelColor)ExColor.GetValue(null, null));
                 RowIndex++;
             }
-            Util.Download(ExcelPath,GARDENOR.MVC.Utility.Util.GetFileName(ExcelPath,"未命名.gif"),false);
+            excelHelper.Download(ExcelPath,Util.GetFileName(ExcelPath,"未命名.gif"),false);
         }
     }
 }
