@@ -31,63 +31,36 @@ namespace GARDENOR.MVC.Utility
         public static DataSet JsonTo(string strJson)
         {
             DataSet dataSet = new DataSet();
-            string str = strJson.TrimStart(new char[]
-            {
-                '{'
-            }).TrimEnd(new char[]
-            {
-                '}'
-            });
+            string body = strJson.TrimStart('{').TrimEnd('}');
             // Splitting on ']' leaves one piece per array plus a trailing empty piece, which is
             // skipped below.
-            string[] src = str.Split(new char[]
-            {
-                ']'
-            });
-            if (src.Length > 0)
+            string[] arrays = body.Split(']');
+            if (arrays.Length > 0)
             {
                 dataSet.DataSetName = "DataSetName";
             }
-            string text = string.Empty;
-            for (int i = 0; i < src.Length; i++)
+            string tableName = string.Empty;
+            for (int i = 0; i < arrays.Length; i++)
             {
-                if (src[i] != "")
+                if (arrays[i] != "")
                 {
                     DataTable dataTable = new DataTable();
                     if (i == 0)
                     {
-                        text = src[i].ToString().Split(new char[]
-                        {
-                            '['
-                        })[0].Replace("\"", "").TrimEnd(new char[]
-                        {
-                            ':'
-                        });
+                        tableName = arrays[i].Split('[')[0].Replace("\"", "").TrimEnd(':');
                     }
                     else
                     {
-                        text = src[i].ToString().TrimStart(new char[]
-                        {
-                            ','
-                        }).Split(new char[]
-                        {
-                            '['
-                        })[0].Replace("\"", "").TrimEnd(new char[]
-                        {
-                            ':'
-                        });
+                        tableName = arrays[i].TrimStart(',').Split('[')[0].Replace("\"", "").TrimEnd(':');
                     }
                     // A repeated name gets a suffix from Util.RandChar(4), since table names in a
                     // DataSet must be unique.
-                    if (dataSet.Tables.Contains(text))
+                    if (dataSet.Tables.Contains(tableName))
                     {
-                        text += Util.RandChar(4);
+                        tableName += Util.RandChar(4);
                     }
-                    dataTable.TableName = text;
-                    JsonUtil.JsonTo(dataTable, src[i].ToString().Split(new char[]
-                    {
-                        '['
-                    })[1]);
+                    dataTable.TableName = tableName;
+                    JsonTo(dataTable, arrays[i].Split('[')[1]);
                     dataSet.Tables.Add(dataTable);
                 }
             }
@@ -102,8 +75,8 @@ namespace GARDENOR.MVC.Utility
         /// <returns></returns>
         private static DataTable JsonTo(DataTable dt, string strjson)
         {
-            JsonUtil.CreateDataColumn(dt, strjson);
-            JsonUtil.CreateDataRow(dt, strjson);
+            CreateDataColumn(dt, strjson);
+            CreateDataRow(dt, strjson);
             return dt;
         }
 
@@ -120,25 +93,17 @@ namespace GARDENOR.MVC.Utility
         private static void CreateDataColumn(DataTable dt, string strjson)
         {
             // An empty object yields a table with no columns.
-            if (!(strjson == "{}"))
+            if (strjson != "{}")
             {
                 // Column names come from the first object only, so later objects must have the
                 // same keys in the same order.
-                string[] array = Regex.Split(strjson.Split(new char[]
+                string[] fields = Regex.Split(strjson.Split('}')[0].TrimStart('{'), FieldSeparator);
+                foreach (string field in fields)
                 {
-                    '}'
-                })[0].TrimStart(new char[]
-                {
-                    '{'
-                }), FieldSeparator);
-                string[] array2 = array;
-                for (int i = 0; i < array2.Length; i++)
-                {
-                    string text = array2[i];
-                    if (text != "")
+                    if (field != "")
                     {
                         DataColumn dataColumn = new DataColumn();
-                        dataColumn.ColumnName = text.Substring(0, text.IndexOf(':')).Replace(":", "").Replace("\"", "");
+                        dataColumn.ColumnName = field.Substring(0, field.IndexOf(':')).Replace(":", "").Replace("\"", "");
                         dataColumn.DataType = typeof(string);
                         dt.Columns.Add(dataColumn);
                     }
@@ -155,34 +120,26 @@ namespace GARDENOR.MVC.Utility
         {
             if (strjson != "{}")
             {
-                string[] array = strjson.Split(new char[]
+                string[] objects = strjson.Split('}');
+                foreach (string obj in objects)
                 {
-                    '}'
-                });
-                string[] array2 = array;
-                for (int i = 0; i < array2.Length; i++)
-                {
-                    string text = array2[i];
-                    if (text != "")
+                    if (obj != "")
                     {
-                        string[] array3 = Regex.Split(text.Replace("{", "").TrimStart(new char[]
-                        {
-                            ','
-                        }), FieldSeparator);
+                        string[] fields = Regex.Split(obj.Replace("{", "").TrimStart(','), FieldSeparator);
                         if (dt.Columns.Count != 0)
                         {
-                            int num = 0;
+                            int index = 0;
                             // Rows are filled by position: the number of fields in an object
                             // divided by the column count, so each object must supply exactly one
                             // value per column. A value is the text after its first colon, with
                             // quotes removed.
-                            for (int j = 0; j < array3.Length / dt.Columns.Count; j++)
+                            for (int j = 0; j < fields.Length / dt.Columns.Count; j++)
                             {
                                 DataRow dataRow = dt.NewRow();
                                 for (int k = 0; k < dt.Columns.Count; k++)
                                 {
-                                    dataRow[k] = array3[num].Substring(array3[num].IndexOf(':') + 1).Replace("\"", "");
-                                    num++;
+                                    dataRow[k] = fields[index].Substring(fields[index].IndexOf(':') + 1).Replace("\"", "");
+                                    index++;
                                 }
                                 dt.Rows.Add(dataRow);
                             }
