@@ -32,14 +32,12 @@ namespace GARDENOR.MVC.Utility
 
         public static string UploadBase64Str(HttpPostedFileBase hpfb)
         {
-            string str = "";
             // The posted file's InputStream is disposed here, so it cannot be read again
             // afterwards.
             using (var stream = hpfb.InputStream)
             {
-                str = UploadBase64Str(stream);
+                return UploadBase64Str(stream);
             }
-            return str;
         }
         public static string UploadBase64Str(Stream stream)
         {
@@ -51,8 +49,7 @@ namespace GARDENOR.MVC.Utility
             // encoded.
             for (int offset = 0; offset < stream.Length; offset++)
                 stream.Read(buffer, offset, 1);
-            var str = Convert.ToBase64String(buffer);
-            return str;
+            return Convert.ToBase64String(buffer);
         }
 
         public static string ThumbnailBase64Str(Stream imageStream, int width, int height, bool trim = false)
@@ -80,15 +77,15 @@ namespace GARDENOR.MVC.Utility
             var img = ThumbnailBaseFun(originImage, width, height, trim);
             if (img == null)
             {
-                MemoryStream stream1 = new MemoryStream();
-                originImage.Save(stream1, ImageFormat.Jpeg);
-                return UploadBase64Str(stream1);
+                MemoryStream stream = new MemoryStream();
+                originImage.Save(stream, ImageFormat.Jpeg);
+                return UploadBase64Str(stream);
             }
             else
             {
-                MemoryStream stream1 = new MemoryStream();
-                using (img) img.Save(stream1, ImageFormat.Jpeg);
-                return UploadBase64Str(stream1);
+                MemoryStream stream = new MemoryStream();
+                using (img) img.Save(stream, ImageFormat.Jpeg);
+                return UploadBase64Str(stream);
             }
         }
         public static Image ThumbnailBaseFun(Image originImage, int width, int height, bool trim)
@@ -236,12 +233,10 @@ namespace GARDENOR.MVC.Utility
         string sourceFileName;
         public string TransferFile(Stream sourceStream, string sourceFileName)
         {
-            string uploadInputName = this.UploadInputName;
-
-            Uri uri = new System.Uri(this.PostUrl);
+            Uri uri = new Uri(this.PostUrl);
             // The boundary is the tick count in hex, so it varies between requests.
             string boundary = "----------" + DateTime.Now.Ticks.ToString("x"); //分隔符
-            byte[] endBoundaryBytes = System.Text.Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n"); //定义最后数据分隔线
+            byte[] endBoundaryBytes = Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n"); //定义最后数据分隔线
 
             StringBuilder sb = new StringBuilder();
 
@@ -265,7 +260,7 @@ namespace GARDENOR.MVC.Utility
             sb.Append("\r\n");
 
             sb.Append("Content-Disposition: form-data; name=\"");
-            sb.Append(uploadInputName);
+            sb.Append(this.UploadInputName);
             sb.Append("\"; filename=\"");
             sb.Append(sourceFileName);
             sb.Append("\"");
@@ -277,7 +272,7 @@ namespace GARDENOR.MVC.Utility
             string paramHeader = sb.ToString();
             // UTF-8 lets non-ASCII file names and field values through. ContentLength counts these
             // bytes, not characters.
-            byte[] paramHeaderBytes = System.Text.Encoding.UTF8.GetBytes(paramHeader);
+            byte[] paramHeaderBytes = Encoding.UTF8.GetBytes(paramHeader);
 
             HttpWebRequest webrequest = (HttpWebRequest)WebRequest.Create(uri);
             webrequest.ContentType = "multipart/form-data; boundary=" + boundary;
@@ -286,33 +281,31 @@ namespace GARDENOR.MVC.Utility
             // the bytes written exactly.
             webrequest.AllowWriteStreamBuffering = false;
 
-            Stream stream = sourceStream;
             // Assumes the source is seekable, positioned at its start, and yields exactly
-            // stream.Length bytes.
-            long length = paramHeaderBytes.Length + stream.Length + endBoundaryBytes.Length;
-            webrequest.ContentLength = length;
+            // sourceStream.Length bytes.
+            webrequest.ContentLength = paramHeaderBytes.Length + sourceStream.Length + endBoundaryBytes.Length;
 
             Stream requestStream = webrequest.GetRequestStream();
             // 写入文件
             requestStream.Write(paramHeaderBytes, 0, paramHeaderBytes.Length);
             // An empty source gives a zero-length buffer, so the loop sends no file bytes.
-            byte[] buffer = new Byte[checked((uint)Math.Min(4096, (int)stream.Length))];
+            byte[] buffer = new byte[Math.Min(4096, (int)sourceStream.Length)];
             int bytesRead = 0;
             RequestBytes = null;
-            while ((bytesRead = stream.Read(buffer, 0, buffer.Length)) != 0)
+            while ((bytesRead = sourceStream.Read(buffer, 0, buffer.Length)) != 0)
             {
                 requestStream.Write(buffer, 0, bytesRead);
                 // Keeps a copy of the first block read for IsAnimatedGif.
                 if (RequestBytes == null) RequestBytes = (byte[])buffer.Clone();
             }
             // The source stream is closed here, so callers must not reuse it.
-            stream.Close();
+            sourceStream.Close();
             requestStream.Write(endBoundaryBytes, 0, endBoundaryBytes.Length);
             WebResponse responce = webrequest.GetResponse();
             Stream s = responce.GetResponseStream();
-            StreamReader sr = new StreamReader(s, System.Text.Encoding.UTF8);
+            StreamReader sr = new StreamReader(s, Encoding.UTF8);
             string result = sr.ReadToEnd();
-            stream.Close();
+            sourceStream.Close();
             requestStream.Close();
             s.Close();
             sr.Close();
@@ -378,7 +371,6 @@ namespace GARDENOR.MVC.Utility
             }
             else if (sourcePostedFile is Image)
             {
-                Image pFile = (Image)sourcePostedFile;
                 this.sourceFileName = "A.jpg";
                 this.sourceStream = null;
             }
@@ -419,30 +411,30 @@ namespace GARDENOR.MVC.Utility
         }
         public static string TransferFile(string uploadInputName, Image image, string postUrl, Dictionary<string, string> PostOtherValue)
         {
-            var imgage = new ImageUtil(postUrl, uploadInputName, PostOtherValue);
-            string s = imgage.TransferFile(image, true);
-            imgage.Close();
+            var imageUtil = new ImageUtil(postUrl, uploadInputName, PostOtherValue);
+            string s = imageUtil.TransferFile(image, true);
+            imageUtil.Close();
             return s;
         }
         public static string TransferFile(string uploadInputName, HttpPostedFileBase sourcePostedFile, string postUrl, Dictionary<string, string> PostOtherValue, bool UseManyTimes = false)
         {
-            var imgage = new ImageUtil(postUrl, uploadInputName, PostOtherValue);
-            string s = imgage.TransferFile(sourcePostedFile, UseManyTimes);
-            imgage.Close();
+            var imageUtil = new ImageUtil(postUrl, uploadInputName, PostOtherValue);
+            string s = imageUtil.TransferFile(sourcePostedFile, UseManyTimes);
+            imageUtil.Close();
             return s;
         }
         public static string TransferFile(string uploadInputName, HttpPostedFile sourcePostedFile, string postUrl, Dictionary<string, string> PostOtherValue, bool UseManyTimes = false)
         {
-            var imgage = new ImageUtil(postUrl, uploadInputName, PostOtherValue);
-            string s = imgage.TransferFile(sourcePostedFile, UseManyTimes);
-            imgage.Close();
+            var imageUtil = new ImageUtil(postUrl, uploadInputName, PostOtherValue);
+            string s = imageUtil.TransferFile(sourcePostedFile, UseManyTimes);
+            imageUtil.Close();
             return s;
         }
         static string TransferFile(string uploadInputName, string sourceFileName, Stream sourceStream, string postUrl, Dictionary<string, string> PostOtherValue)
         {
-            var imgage = new ImageUtil(postUrl, uploadInputName, PostOtherValue);
-            string s = imgage.TransferFile(sourceStream, sourceFileName);
-            imgage.Close();
+            var imageUtil = new ImageUtil(postUrl, uploadInputName, PostOtherValue);
+            string s = imageUtil.TransferFile(sourceStream, sourceFileName);
+            imageUtil.Close();
             return s;
         }
         #endregion
