@@ -8,7 +8,7 @@ namespace GARDENOR.MVC.Utility
         public static int YearStartWeekDay(int year)
         {
             DateTime dt = new DateTime(year, 1, 1);
-            return dt.DayOfWeek.GetHashCode();
+            return (int)dt.DayOfWeek;
         }
 
         //计算当年的第几周
