@@ -1,5 +1,8 @@
 using NPOI.SS.UserModel;
-namespace GARDENOR.MVC.Utility {/// <summary>/// Excel工作薄/// </summary>
+namespace GARDENOR.MVC.Utility {
+/// <summary>
+/// Excel工作薄
+/// </summary>
 public abstract class ExcelSheet 
 {
 /// <summary>
