@@ -146,10 +146,10 @@ namespace GARDENOR.MVC.Utility
                         // Expands a number still in exponent form by shifting the decimal digits.
                         // So 1.2345E+5 gives 123450 and 1E+3 gives 1000. Digits past the exponent
                         // are cut, so 1.2345E+2 gives 123.
-                        var ss = DTexecl.Rows[i][j].ToString().ToUpper();
-                        var t = (ss.Substring(0, ss.IndexOf("E+")) + ".").Split('.');
-                        var t1 = CUtil.CInt(ss.Substring(ss.IndexOf("E+") + 2), 0);
-                        DTexecl.Rows[i][j] = t[0] + (t[1] + (new string('0', t1)).ToString()).Substring(0, t1);
+                        var value = DTexecl.Rows[i][j].ToString().ToUpper();
+                        var digits = (value.Substring(0, value.IndexOf("E+")) + ".").Split('.');
+                        var exponent = CUtil.CInt(value.Substring(value.IndexOf("E+") + 2), 0);
+                        DTexecl.Rows[i][j] = digits[0] + (digits[1] + new string('0', exponent)).Substring(0, exponent);
                     }
                 }
             }
