@@ -23,7 +23,7 @@ namespace GARDENOR.MVC.Utility
 
         public static UserLoginIpInfo GetUserLoginIpInfo()
         {
-            UserLoginIpInfo userSession = new UserLoginIpInfo();
+            UserLoginIpInfo ipInfo = new UserLoginIpInfo();
             string _type = "";
             string _ip = System.Web.HttpContext.Current.Request.ServerVariables["HTTP_X_FORWARDED_FOR"];
             if (string.IsNullOrEmpty(_ip))
@@ -45,9 +45,9 @@ namespace GARDENOR.MVC.Utility
                 _type = "HTTP_X_FORWARDED_FOR";
             }
 
-            userSession.ip = _ip;
-            userSession.ip_type = _type;
-            return userSession;
+            ipInfo.ip = _ip;
+            ipInfo.ip_type = _type;
+            return ipInfo;
         }
 
 
