@@ -48,8 +48,8 @@ namespace GARDENOR.MVC.Utility
 
         public static string GetSignatureQuery(string token)
         {
-            SingatureUtil ss = new SingatureUtil();
-            return ss.SignatureQuery(token);
+            SingatureUtil util = new SingatureUtil();
+            return util.SignatureQuery(token);
         }
 
         public static bool CheckSignature(string token, string signature, string timestamp, string nonce)
